@@ -119,8 +119,8 @@ namespace Tools
         }
 
         /// <summary>
-        /// Only codes j, ja, jb and k load a prefab; any other code leaves o null and GetComponent
-        /// on it throws.
+        /// Codes j, ja, jb and jc load the Dokan prefab and k the ChikaDokan; any other code leaves o
+        /// null and GetComponent on it throws.
         /// </summary>
         public GameObject CreateDokan(string code , int x, float y)
         {
@@ -130,6 +130,7 @@ namespace Tools
                 case "j" :
                 case "ja" :
                 case "jb" :
+                case "jc" :
                     o = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Dokan"));
                     break;
                 case "k" :

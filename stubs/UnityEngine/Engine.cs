@@ -21,13 +21,12 @@ namespace UnityEngine
         public static IEnumerable<GameObject> Objects => objects;
 
         /// <summary>A prefab is no part of any scene: Find does not see it and no script of it runs.</summary>
-        public static void RegisterPrefab(string name, Action<GameObject> build)
+        public static void RegisterPrefab(Func<GameObject> build)
         {
             buildingPrefab = true;
-            GameObject prefab = new GameObject(name);
-            build(prefab);
+            GameObject prefab = build();
             buildingPrefab = false;
-            prefabs[name] = prefab;
+            prefabs[prefab.name] = prefab;
         }
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
