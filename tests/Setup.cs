@@ -32,3 +32,14 @@ public static class Game
     public static Matan Player => Find<Matan>("Matan(Clone)");
     public static GameManager Manager => Find<GameManager>("GameManager");
 }
+
+public static class Keys
+{
+    /// <summary>Holds the key for the given seconds (at least one frame), then releases it.</summary>
+    public static void Hold(KeyCode key, float seconds)
+    {
+        Engine.Press(key);
+        Game.Run(seconds);
+        Engine.Release(key);
+    }
+}
