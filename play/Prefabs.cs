@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class Prefabs
 {
-    private const int LAYER_PLAYER = 13, LAYER_ENEMY = 14;
+    public const int LAYER_PLAYER = 13, LAYER_ENEMY = 14;
 
     public static void Register()
     {

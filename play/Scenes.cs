@@ -7,12 +7,15 @@ public static class Scenes
 {
     private static bool registered;
 
-    /// <summary>Registers the prefabs and the three scenes once.</summary>
+    /// <summary>Registers the prefabs, the three scenes and the project's script execution order once.</summary>
     public static void Register()
     {
         if (registered) return;
         registered = true;
         Prefabs.Register();
+        // Matan runs after the other scripts: its sensors and the blocks read the flags that it resets at
+        // the end of its step.
+        Engine.ExecutionOrder(typeof(Matan), 100);
         Engine.RegisterScene("Title", Title);
         Engine.RegisterScene("Home", Home);
         Engine.RegisterScene("Play", Play);

@@ -25,6 +25,10 @@ namespace UnityEngine
 
         internal static void Press(KeyCode k) { held.Add(k); nextDown.Add(k); }
         internal static void Release(KeyCode k) { held.Remove(k); nextUp.Add(k); }
+        internal static void Reset()
+        {
+            foreach (HashSet<KeyCode> keys in new[] { held, down, up, nextDown, nextUp }) keys.Clear();
+        }
         internal static void NextFrame()
         {
             (down, nextDown) = (nextDown, down);

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: what Unity does without a public call, for the start and the tests:
-// register prefabs and scene builders, load the first scene, run one frame, press and release keys,
-// deliver a contact between two colliders.
+// register prefabs, scene builders and the project's script execution order, load the first scene, run one
+// frame, press and release keys, deliver a contact between two colliders.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +13,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> destroys = new List<GameObject>();
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        private static readonly Dictionary<Type, int> order = new Dictionary<Type, int>();
         internal static bool buildingPrefab, buildingScene;
         internal static AsyncOperation loading;
 
@@ -31,9 +32,20 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
+        /// <summary>As the project's Script Execution Order: scripts of a lower order run first in each
+        /// phase, the others (order 0) in the order their objects were created.</summary>
+        public static void ExecutionOrder(Type script, int value) => order[script] = value;
+
+        /// <summary>Loads the first scene, with no key held.</summary>
+        public static void LoadScene(string name)
+        {
+            Input.Reset();
+            Activate(name);
+        }
+
         /// <summary>Destroys every object of the active scene, builds the named one, then runs Awake on its
         /// objects.</summary>
-        public static void LoadScene(string name)
+        private static void Activate(string name)
         {
             foreach (GameObject g in objects) g.destroyed = true;
             objects.Clear();
@@ -60,7 +72,7 @@ namespace UnityEngine
             foreach (MonoBehaviour s in Scripts()) s.RunUpdate();
             foreach (GameObject g in destroys.ToList()) Kill(g);
             destroys.Clear();
-            if (loading != null && loading.allowSceneActivation) LoadScene(loading.sceneName);
+            if (loading != null && loading.allowSceneActivation) Activate(loading.sceneName);
         }
 
         public static void Press(KeyCode key) => Input.Press(key);
@@ -92,7 +104,8 @@ namespace UnityEngine
             return g;
         }
 
-        private static List<MonoBehaviour> Scripts() => objects.ToList().SelectMany(g => g.Scripts(false)).ToList();
+        private static List<MonoBehaviour> Scripts() =>
+            objects.ToList().SelectMany(g => g.Scripts(false)).OrderBy(s => order.GetValueOrDefault(s.GetType())).ToList();
 
         private static void StartScripts()
         {
