@@ -128,8 +128,7 @@ public class Drop : MonoBehaviour {
             TouchPlayer();
             return;
         }
-        // Tag spelling "BotttomBorder" must match the tag set on the border object.
-        if (target.tag.Equals("BotttomBorder")) {
+        if (target.tag.Equals("BottomBorder")) {
             TouchBottomBorder();
             return;
         }

@@ -110,7 +110,7 @@ public class Fuwacchikun : MonoBehaviour {
             TouchPlayer();
             return;
         }
-        if (target.tag.Equals("BotttomBorder")) {
+        if (target.tag.Equals("BottomBorder")) {
             TouchBottomBorder();
             return;
         }

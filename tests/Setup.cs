@@ -30,7 +30,41 @@ public static class Game
     public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
     public static GameObject[] All(string name) => Engine.Objects.Where(g => g.name == name).ToArray();
     public static Matan Player => Find<Matan>("Matan(Clone)");
+    public static GameObject Karada => Player.transform.Find("MatanKarada").gameObject;
     public static GameManager Manager => Find<GameManager>("GameManager");
+
+    /// <summary>Puts the player at x, lets it land, then presses Space until it rises.</summary>
+    public static void JumpAt(float x)
+    {
+        Player.rb.position = new Vector2(x, Player.rb.position.y);
+        Run(0.5f);
+        Keys.Hold(KeyCode.Space, 0.1f);
+    }
+
+    /// <summary>The engine stops the rising body at the block above and reports the contact to its body.</summary>
+    public static void HitFromBelow(GameObject block)
+    {
+        Player.rb.velocity = new Vector2(Player.rb.velocity.x, 0);
+        Engine.Contact("OnCollisionEnter2D", Karada, block);
+    }
+
+    /// <summary>A contact between the player's body and the object, reported to both.</summary>
+    public static void Touch(GameObject other)
+    {
+        Engine.Contact("OnCollisionEnter2D", Karada, other);
+        Engine.Contact("OnCollisionEnter2D", other, Karada);
+    }
+
+    /// <summary>Runs the power-up or damage animation, then sets what its clip's last frame sets: the
+    /// animation's flag off and its end flag on.</summary>
+    public static void EndAnimation()
+    {
+        Run(0.1f);
+        Matan m = Player;
+        if (m.isPowerUp) (m.isPowerUp, m.isPowerUpFinished) = (false, true);
+        else (m.isDamaging, m.isDamagingFinished) = (false, true);
+        Run(0.02f);
+    }
 }
 
 public static class Keys
