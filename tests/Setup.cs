@@ -33,6 +33,26 @@ public static class Game
     public static GameObject Karada => Player.transform.Find("MatanKarada").gameObject;
     public static GameManager Manager => Find<GameManager>("GameManager");
 
+    /// <summary>Puts the player at x; the camera follows it rightward.</summary>
+    public static void MoveTo(float x)
+    {
+        Player.rb.position = new Vector2(x, Player.rb.position.y);
+        Run(0.04f);
+    }
+
+    /// <summary>The map's first enemy of that prefab and code ("OVER" for A, "UNDER" for Ab).</summary>
+    public static GameObject Enemy(string prefab, string mode = "OVER") =>
+        All(prefab + "(Clone)").First(g => g.GetComponent<Kuribo>()?.mode != (mode == "OVER" ? "UNDER" : "OVER"));
+
+    /// <summary>The player's stomp sensor and the enemy's head meet; both are told.</summary>
+    public static void Stomp(GameObject enemy)
+    {
+        GameObject feet = Player.transform.Find("Matan_For_TreadingOn").gameObject;
+        GameObject head = enemy.transform.Find(enemy.name.StartsWith("Kuribo") ? "KuriboAtama" : "NokonokoAtama").gameObject;
+        Engine.Contact("OnTriggerEnter2D", feet, head);
+        Engine.Contact("OnTriggerEnter2D", head, feet);
+    }
+
     /// <summary>Puts the player at x, lets it land, then presses Space until it rises.</summary>
     public static void JumpAt(float x)
     {
