@@ -38,10 +38,7 @@ public static class Scenes
         Ui<Text>("Text_Home_C", "©MATAN");
         Ui<Text>("Text_Menu_Matan", "MATAN");
         Ui<Text>("Text_PressSpace", "PRESS SPACE");
-        home.changeScene_world = Hidden<Text>("ChangeScene_World", "WORLD 1-1");
-        home.changeScene_mario = Hidden<Image>("ChangeScene_Mario", "");
-        home.changeScene_closs = Hidden<Text>("ChangeScene_Closs", "×");
-        home.changeScene_life = Hidden<Text>("ChangeScene_Life", Matan.life.ToString());
+        (home.changeScene_world, home.changeScene_mario, home.changeScene_closs, home.changeScene_life) = ChangeScene(Matan.life.ToString());
     }
 
     private static void Play()
@@ -63,10 +60,7 @@ public static class Scenes
         Ui<Text>("Text_Time", "");
         Hidden<Text>("Text_Home_C", "©MATAN");
         Hidden<Text>("Text_PressSpace", "PRESS SPACE");
-        gm.changeScene_world = Hidden<Text>("ChangeScene_World", "WORLD 1-1");
-        gm.changeScene_mario = Hidden<Image>("ChangeScene_Mario", "");
-        gm.changeScene_closs = Hidden<Text>("ChangeScene_Closs", "×");
-        gm.changeScene_life = Hidden<Text>("ChangeScene_Life", "");
+        (gm.changeScene_world, gm.changeScene_mario, gm.changeScene_closs, gm.changeScene_life) = ChangeScene("");
         gm.text_gameOver = Hidden<Text>("Text_GameOver", "GAME OVER");
         gm.text_years_number = Hidden<Text>("Text_Years_Number", "20");
         gm.text_years = Hidden<Text>("Text_Years", "YEARS");
@@ -75,6 +69,11 @@ public static class Scenes
         foreach (string panel in new[] { "Panel_HappyBirthday", "Panel_Background_Image", "Image_Left_Paper", "Image_Right_Paper", "Image_Kirakira_alpha", "Image_Kirakira_white" })
             Ui<Image>(panel, "");
     }
+
+    /// <summary>The hidden world, player, cross and lives shown between scenes.</summary>
+    private static (Text, Image, Text, Text) ChangeScene(string life) =>
+        (Hidden<Text>("ChangeScene_World", "WORLD 1-1"), Hidden<Image>("ChangeScene_Mario", ""), Hidden<Text>("ChangeScene_Closs", "×"),
+            Hidden<Text>("ChangeScene_Life", life));
 
     /// <summary>A UI object with a RectTransform and a Text or an Image.</summary>
     private static GameObject Ui<T>(string name, string text) where T : Graphic

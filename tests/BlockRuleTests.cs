@@ -7,8 +7,7 @@ public class BlockRuleTests
     [Fact]
     public void TenCoinBlockGivesACoinAPunchForThreeSecondsThenTurnsEmpty()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         GameObject block = Game.Manager.SearchObject(6.5f, -2f);
         int punches = 0;
         while (block.GetComponent<TenCoinBlock>().isActive && punches < 30)
@@ -32,8 +31,7 @@ public class BlockRuleTests
     [Fact]
     public void PunchKnocksAwayTheEnemyStandingOnTheBlockOnly()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         GameObject renga = Game.Manager.SearchObject(4.5f, -2f), other = Game.Enemy("Kuribo");
         Game.MoveTo(8.6f);
         Game.JumpAt(4.5f);
@@ -50,14 +48,12 @@ public class BlockRuleTests
     [Fact]
     public void HatenaBlockGivesByModeWhenTheBumpLandsAndOnlyOnce()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         GameObject ga = Game.Manager.SearchObject(1.5f, -2f);
         Game.JumpAt(1.5f);
         Game.HitFromBelow(ga);
         Game.Run(0.1f);
-        Game.Player.PowerUp("MATAN");
-        Game.EndAnimation();
+        Game.PowerUp("MATAN");
         Game.Run(0.2f);
         Assert.NotNull(Game.Find("Spam(Clone)"));
         Assert.Null(Game.Find("Fuwacchikun(Clone)"));

@@ -7,8 +7,7 @@ public class BlockTests
     [Fact]
     public void J7_HitBlockFromBelow()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Matan m = Game.Player;
         GameManager gm = Game.Manager;
         GameObject renga = gm.SearchObject(2.5f, -2f);
@@ -22,8 +21,7 @@ public class BlockTests
         Game.Run(0.5f);
         Assert.Equal(-2f, renga.transform.position.y);
 
-        m.PowerUp("MATAN");
-        Game.EndAnimation();
+        Game.PowerUp("MATAN");
         Game.JumpAt(2.5f);
         Game.HitFromBelow(renga);
         Game.Run(0.04f);
@@ -43,8 +41,7 @@ public class BlockTests
     [Fact]
     public void J8_HiddenBlock()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         GameObject hidden = Game.Manager.SearchObject(8.5f, -2f);
         Assert.Equal("KakushiHatenaBlock(Clone)", hidden.name);
         Assert.Equal(Color.clear, hidden.GetComponent<SpriteRenderer>().color);

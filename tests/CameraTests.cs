@@ -8,8 +8,7 @@ public class CameraTests
     [Fact]
     public void J17_Camera()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Transform camera = Game.Find("Main Camera").transform;
         Matan m = Game.Player;
         Keys.Hold(KeyCode.RightArrow, 1.5f);

@@ -6,8 +6,7 @@ public class EnemyRuleTests
 {
     private static Kuribo Awake()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Game.MoveTo(9f);
         return Game.Enemy("Kuribo").GetComponent<Kuribo>();
     }

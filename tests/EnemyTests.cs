@@ -7,8 +7,7 @@ public class EnemyTests
     [Fact]
     public void J10_Kuribo()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         GameObject kuribo = Game.Enemy("Kuribo");
         Kuribo k = kuribo.GetComponent<Kuribo>();
         Rigidbody2D rb = kuribo.GetComponent<Rigidbody2D>();
@@ -43,8 +42,7 @@ public class EnemyTests
     [Fact]
     public void J11_Nokonoko()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         GameObject noko = Game.Enemy("Nokonoko");
         Nokonoko n = noko.GetComponent<Nokonoko>();
         Rigidbody2D rb = noko.GetComponent<Rigidbody2D>();

@@ -7,16 +7,14 @@ public class FlowRuleTests
     [Fact]
     public void ClearLoadsHomeAfterThirtySecondsUnlessAnEventLetsItSooner()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Game.Manager.NoticeClear();
         Game.Run(29.9f);
         Assert.Equal("Play", Engine.SceneName);
         Game.Run(0.2f);
         Assert.Equal("Home", Engine.SceneName);
 
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Game.Manager.NoticeClear();
         Game.Run(1f);
         Game.Manager.NoticeMatanEnterIntoMatan();

@@ -6,8 +6,7 @@ public class ItemRuleTests
 {
     private static GameObject Spawn(float x, string prefab)
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Game.JumpAt(x);
         Game.HitFromBelow(Game.Manager.SearchObject(x, -2f));
         Game.Run(1.5f);

@@ -9,8 +9,7 @@ public class ItemTests
     [Fact]
     public void J9_Items()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Matan m = Game.Player;
         GameManager gm = Game.Manager;
         Game.JumpAt(3.5f);

@@ -8,11 +8,9 @@ public class MissTests
     [Fact]
     public void J12_DamageMissGameOver()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Matan m = Game.Player;
-        m.PowerUp("MATAN");
-        Game.EndAnimation();
+        Game.PowerUp("MATAN");
         Game.MoveTo(9f);
         GameObject kuribo = Game.Enemy("Kuribo");
         Game.Touch(kuribo);

@@ -8,8 +8,7 @@ public class MovementTests
     [Fact]
     public void J5_RunBrakeStop()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Matan m = Game.Player;
         SpriteRenderer sp = m.GetComponent<SpriteRenderer>();
         Keys.Hold(KeyCode.RightArrow, 0.2f);
@@ -40,8 +39,7 @@ public class MovementTests
     [Fact]
     public void J6_JumpAndFall()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Matan m = Game.Player;
         float ground = m.rb.position.y;
         Engine.Press(KeyCode.Space);

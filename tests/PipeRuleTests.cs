@@ -7,8 +7,7 @@ public class PipeRuleTests
     [Fact]
     public void DownEntersOnlyOverTheMouthAndOnlyOnce()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Matan m = Game.Player;
         GameManager gm = Game.Manager;
         GameObject pipe = gm.SearchObject(14.5f, -4f);

@@ -7,8 +7,7 @@ public class PlayerRuleTests
     [Fact]
     public void BrakeIsStrongerInTheAir()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Matan m = Game.Player;
         Keys.Hold(KeyCode.RightArrow, 1f);
         Engine.Press(KeyCode.RightArrow);
@@ -28,8 +27,7 @@ public class PlayerRuleTests
     {
         float Bounce(bool holdSpace)
         {
-            Game.Load("Play");
-            Game.Run(0.1f);
+            Game.Play();
             Game.MoveTo(9f);
             Game.Player.rb.position = new Vector2(17.5f, -3f);
             if (holdSpace) Engine.Press(KeyCode.Space);
@@ -50,8 +48,7 @@ public class PlayerRuleTests
     [Fact]
     public void CornerHitSlidesPastALoneCornerAndPunchesBesideABlock()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Matan m = Game.Player;
         GameObject ga = Game.Manager.SearchObject(1.5f, -2f), renga = Game.Manager.SearchObject(2.5f, -2f);
         Game.JumpAt(0.9f);
@@ -70,8 +67,7 @@ public class PlayerRuleTests
     [Fact]
     public void FeetIgnoreTheHiddenBlockUntilItIsRevealed()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Matan m = Game.Player;
         GameObject hidden = Game.Manager.SearchObject(8.5f, -2f);
         GameObject ashi = m.transform.Find("MatanAshi").gameObject;

@@ -17,6 +17,13 @@ public static class Game
         Engine.LoadScene(scene);
     }
 
+    /// <summary>Loads Play and runs until every script has started.</summary>
+    public static void Play()
+    {
+        Load("Play");
+        Run(0.1f);
+    }
+
     public static void Run(float seconds)
     {
         for (int i = 0; i < Mathf.Floor(seconds / Time.deltaTime + 0.5f); i++)
@@ -73,6 +80,13 @@ public static class Game
     {
         Engine.Contact("OnCollisionEnter2D", Karada, other);
         Engine.Contact("OnCollisionEnter2D", other, Karada);
+    }
+
+    /// <summary>The player powers up to the mode as from an item, and the animation ends.</summary>
+    public static void PowerUp(string mode)
+    {
+        Player.PowerUp(mode);
+        EndAnimation();
     }
 
     /// <summary>Runs the power-up or damage animation, then sets what its clip's last frame sets: the

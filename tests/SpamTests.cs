@@ -1,20 +1,22 @@
-// J13 SPAM powers: crouch with Down, throw spam with B.
+// J13 SPAM powers: crouch with Down, throw spam with B; and the rules of the crouch and the throw.
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class SpamTests
 {
+    private static Matan Spam()
+    {
+        Game.Play();
+        Game.PowerUp("MATAN");
+        Game.PowerUp("SPAM");
+        return Game.Player;
+    }
+
     [Fact]
     public void J13_SpamPowers()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
-        Matan m = Game.Player;
-        m.PowerUp("MATAN");
-        Game.EndAnimation();
-        m.PowerUp("SPAM");
-        Game.EndAnimation();
+        Matan m = Spam();
         Engine.Press(KeyCode.DownArrow);
         Game.Run(0.06f);
         Assert.True(m.isShitDowning);
@@ -62,5 +64,41 @@ public class SpamTests
         Engine.Contact("OnCollisionEnter2D", kuribo, spam);
         Assert.Equal("Hanabi_Middle", spam.GetComponent<SpriteRenderer>().sprite.name);
         Assert.True(kuribo.GetComponent<Kuribo>().isIndirectDamaged);
+    }
+
+    [Fact]
+    public void CrouchOnlyAsSpamOnTheGround()
+    {
+        Game.Play();
+        Keys.Hold(KeyCode.DownArrow, 0.06f);
+        Assert.False(Game.Player.isShitDowning);
+        Matan m = Spam();
+        m.rb.position = new Vector2(m.rb.position.x, 2f);
+        Keys.Hold(KeyCode.DownArrow, 0.06f);
+        Assert.False(m.isShitDowning);
+    }
+
+    [Fact]
+    public void SpamFliesFromTheMouthOnTheFacingSideAndStepsOverALowEdge()
+    {
+        Matan m = Spam();
+        Keys.Hold(KeyCode.LeftArrow, 0.1f);
+        Game.Run(0.5f);
+        Assert.True(m.GetComponent<SpriteRenderer>().flipX);
+        Keys.Hold(KeyCode.B, 0.04f);
+        GameObject spam = Game.Find("Spam_Throw(Clone)");
+        Rigidbody2D rb = spam.GetComponent<Rigidbody2D>();
+        Assert.Equal(-17f, rb.velocity.x);
+        Assert.Equal(m.rb.position.x - 0.372f - 17f * 0.02f, rb.position.x, 0.01f);
+
+        Game.Run(0.04f);
+        GameObject ground = Game.Manager.SearchObject(rb.position.x, -6f);
+        rb.velocity = new Vector2(rb.velocity.x, 0);
+        Engine.Contact("OnCollisionEnter2D", spam, ground);
+        rb.position = new Vector2(rb.position.x, -5.25f);
+        rb.velocity = Vector2.zero;
+        Engine.Contact("OnCollisionEnter2D", spam, ground);
+        Assert.Equal(new Vector2(-17f, 0), rb.velocity);
+        Assert.Equal("Spam_Throw", spam.GetComponent<SpriteRenderer>().sprite.name);
     }
 }

@@ -10,8 +10,7 @@ public class WorldTests
     [Fact]
     public void J14_Pipes()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Matan m = Game.Player;
         GameManager gm = Game.Manager;
         GameObject pipe = gm.SearchObject(14.5f, -4f);
@@ -57,8 +56,7 @@ public class WorldTests
     [Fact]
     public void J15_Bath()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         GameObject bath = Game.Find("Bath(Clone)");
         AudioSource music = Game.Manager.GetComponent<AudioSource>();
         Game.MoveTo(bath.transform.position.x - 10.5f);
@@ -88,8 +86,7 @@ public class WorldTests
     [Fact]
     public void J16_GoalAndBirthday()
     {
-        Game.Load("Play");
-        Game.Run(0.1f);
+        Game.Play();
         Matan m = Game.Player;
         GameManager gm = Game.Manager;
         GameObject pole = Game.Find("Pole(Clone)");
