@@ -55,7 +55,7 @@ namespace UnityEngine
             {
                 Vector2 s = sprite == null ? Vector2.zero : sprite.size;
                 Vector3 scale = transform.lossyScale;
-                return new Bounds(transform.position, new Vector3(s.x * scale.x, s.y * scale.y, 0));
+                return new Bounds(new Vector3(s.x * scale.x, s.y * scale.y, 0));
             }
         }
     }
@@ -111,7 +111,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => P[name] = value;
         public void SetTrigger(string name) => P[name] = true;
         public bool GetBool(string name) => P.GetValueOrDefault(name) is bool b && b;
-        public float GetFloat(string name) => P.GetValueOrDefault(name) is float f ? f : 0;
     }
 
     public class Camera : Behaviour

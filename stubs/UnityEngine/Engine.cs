@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static AsyncOperation loading;
 
         public static string SceneName { get; private set; }
-        public static int FrameCount { get; private set; }
+        internal static int FrameCount { get; private set; }
         public static IEnumerable<GameObject> Objects => objects;
 
         /// <summary>A prefab is no part of any scene: Find does not see it and no script of it runs.</summary>

@@ -49,7 +49,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag => gameObject.tag;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         internal override bool alive => gameObject.alive;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
