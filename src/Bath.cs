@@ -55,8 +55,10 @@ public class Bath : MonoBehaviour {
             if (!isTookABath) {
                 isTookABath = true;
                 gameManager.NoticeTookABath();
-                aS.PlayOneShot(se_bath);
             }
+            // The sound plays on every entry; only the first entry sets isTookABath and notifies
+            // the game manager.
+            aS.PlayOneShot(se_bath);
         }
     }
 }

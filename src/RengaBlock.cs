@@ -24,7 +24,9 @@ public class RengaBlock : MonoBehaviour {
     private bool isReactioning; // ジャンプ中か
     
     void Start() {
-        
+        GameObject matan = GameObject.Find("Matan(Clone)");
+        if (matan != null)
+            matan_sc = matan.GetComponent<Matan>();
     }
 
     void FixedUpdate() {
@@ -74,11 +76,6 @@ public class RengaBlock : MonoBehaviour {
 
     public void Initialize(float x, float y) {
         GetComponent<Transform>().position = new Vector3(x, y);
-        // If the player does not exist yet, matan_sc stays null and this brick never reacts to
-        // punches.
-        GameObject matan = GameObject.Find("Matan(Clone)");
-        if (matan != null)
-            matan_sc = matan.GetComponent<Matan>();
         aS = GetComponent<AudioSource>();
         sp = GetComponent<SpriteRenderer>();
         gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();

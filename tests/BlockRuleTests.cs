@@ -62,4 +62,18 @@ public class BlockRuleTests
         Game.Run(0.5f);
         Assert.Single(Game.All("Spam(Clone)"));
     }
+
+    [Fact]
+    public void UndergroundBrickBreaksThoughBuiltBeforeThePlayer()
+    {
+        Game.Play();
+        Game.PowerUp("MATAN");
+        GameObject renga = Game.Manager.SearchObject(-8.5f, -3f);
+        Game.Player.rb.position = new Vector2(-8.5f, -5f);
+        Game.JumpAt(-8.5f);
+        Game.HitFromBelow(renga);
+        Game.Run(0.04f);
+        Assert.True(renga == null);
+        Assert.Null(Game.Manager.SearchObject(-8.5f, -3f));
+    }
 }

@@ -60,6 +60,15 @@ public class LevelTests
         Assert.Null(gm.SearchObject(1.5f, 0f));
     }
 
+    [Fact]
+    public void SearchObjectTakesTheColumnBelowANegativeX()
+    {
+        Game.Load("Play");
+        GameManager gm = Game.Manager;
+        Assert.Null(gm.SearchObject(-1.5f, -2f));
+        Assert.Equal(-23.5f, gm.SearchObject(-23.5f, -6f).transform.position.x);
+    }
+
     private static string[] Lines(string map) =>
         File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Maps", map + ".txt")).Split("\r\n");
 

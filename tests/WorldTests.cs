@@ -76,11 +76,29 @@ public class WorldTests
         Assert.Equal(1f, music.volume);
         Assert.Equal("bath", Engine.LastSound(bath.GetComponent<AudioSource>()));
         Game.Run(1f);
-        Engine.Contact("OnTriggerEnter2D", bath, Game.Karada);
         Assert.False(bath.GetComponent<AudioSource>().isPlaying);
+        Engine.Contact("OnTriggerEnter2D", bath, Game.Karada);
+        Assert.True(bath.GetComponent<AudioSource>().isPlaying);
         Game.MoveTo(bath.transform.position.x - 12f);
         Game.Run(1f);
         Assert.Equal(1f, music.volume);
+    }
+
+    [Fact]
+    public void TurningBackNearTheBathEndsTheOtherFade()
+    {
+        Game.Play();
+        float bath = Game.Find("Bath(Clone)").transform.position.x;
+        AudioSource music = Game.Manager.GetComponent<AudioSource>();
+        Game.MoveTo(bath - 9f);
+        Game.Run(0.5f);
+        float falling = music.volume;
+        Game.MoveTo(bath - 12f);
+        Game.Run(0.3f);
+        Assert.True(music.volume > falling);
+        Game.MoveTo(bath - 9f);
+        Game.Run(3f);
+        Assert.Equal(0.4f, music.volume);
     }
 
     [Fact]

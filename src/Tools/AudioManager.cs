@@ -270,6 +270,7 @@ namespace Tools
 
         public void VolumeDown()
         {
+            isVolumeUp = false;
             if (!isVolumeDown)
             {
                 isVolumeDown = true;
@@ -285,6 +286,7 @@ namespace Tools
 
         public void VolumeUp()
         {
+            isVolumeDown = false;
             if (!isVolumeUp)
             {
                 isVolumeUp = true;

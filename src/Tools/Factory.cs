@@ -336,10 +336,7 @@ namespace Tools
             // x-1のブロックからチェックし(α)、値がなければx+0の位置ブロックからチェックする(β)
             if(x - MAP_MINIMUM_LEFT - 1  >= 0)
             {
-                // The range check uses the float x, but the index uses (int)x, which truncates
-                // toward zero, so fractional x between MAP_MINIMUM_LEFT and MAP_MINIMUM_LEFT+1
-                // still passes the check for the x-1 column.
-                foreach(GameObject o in this.object_map[ (int)x - MAP_MINIMUM_LEFT - 1 ])
+                foreach(GameObject o in this.object_map[ Mathf.FloorToInt(x) - MAP_MINIMUM_LEFT - 1 ])
                 {
                     Transform t = o.GetComponent< Transform >();
                     SpriteRenderer sp = o.GetComponent< SpriteRenderer >();
@@ -361,7 +358,7 @@ namespace Tools
             // Objects in column x are matched by the y span alone, with no x test.
             if(x - MAP_MINIMUM_LEFT >= 0)
             {
-                foreach(GameObject o in this.object_map[ (int)x - MAP_MINIMUM_LEFT ])
+                foreach(GameObject o in this.object_map[ Mathf.FloorToInt(x) - MAP_MINIMUM_LEFT ])
                 {
                     Transform t = o.GetComponent< Transform >();
                     SpriteRenderer sp = o.GetComponent< SpriteRenderer >();

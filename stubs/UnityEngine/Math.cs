@@ -74,6 +74,7 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public static float Abs(float f) => Math.Abs(f);
         public static float Floor(float f) => MathF.Floor(f);
+        public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static float Sin(float f) => MathF.Sin(f);
     }
 }
