@@ -58,7 +58,7 @@ public static class Program
     {
         string line = Engine.SceneName + " | " + string.Join(" | ", Engine.Objects.Select(g => g.GetComponent<Text>())
             .Where(t => t != null && t.enabled).Select(t => t.name + ": " + t.text));
-        GameObject matan = GameObject.Find("Matan(Clone)"), camera = GameObject.Find("Main Camera");
+        GameObject matan = Ground.Player(), camera = GameObject.Find("Main Camera");
         if (matan != null)
         {
             Vector3 p = matan.transform.position;

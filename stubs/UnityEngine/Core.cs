@@ -12,6 +12,7 @@ namespace UnityEngine
     }
 
     public enum KeyCode { B, Space, LeftArrow, RightArrow, DownArrow }
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     /// <summary>GetKeyDown and GetKeyUp are true in the first frame after the change, GetKey while held.</summary>
     public static class Input

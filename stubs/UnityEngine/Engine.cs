@@ -83,7 +83,7 @@ namespace UnityEngine
         public static void Contact(string message, GameObject receiver, GameObject other)
         {
             object arg = message.StartsWith("OnTrigger") ? other.GetComponent<Collider2D>() : new Collision2D(Body(other));
-            receiver.SendMessage(message, arg);
+            receiver.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         }
 
         /// <summary>The blank sprite that Resources.Load gives for this path, with the size a prefab needs.</summary>

@@ -147,7 +147,7 @@ namespace UnityEngine
 
         /// <summary>Calls the method of that name, public or not, on every script of this object: the
         /// overload whose single parameter takes the argument, else a parameterless one.</summary>
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool received = false;
             foreach (MonoBehaviour s in Scripts(false))
@@ -162,7 +162,7 @@ namespace UnityEngine
                 else continue;
                 received = true;
             }
-            if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
+            if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
         }
 
         internal static GameObject Copy(GameObject src, Transform parent)
