@@ -97,8 +97,8 @@ public class HatenaBlock : MonoBehaviour
         Debug.Log("HatenaBlock#Action:sprite.name=" + sp.sprite.name);
         if (!isReactioning && sp.sprite.name.Equals("HatenaBlock")) {
             isReactioning = true;
-            // The coin item plays its sound right away; the others leave the clip for the moment
-            // the item appears.
+            // The item blocks play the item sound at the hit; the coin block's sound comes from
+            // GetNice below.
             if (!itemCode.Equals("gd")) { // ビックリマークはSEの先打ちをする
                 aS.PlayOneShot(aS.clip);
             }

@@ -137,6 +137,7 @@ public class Kuribo : MonoBehaviour {
             this.isSleeping = false;
             gameManager.RegistMovingObject(this.gameObject);
             this.rb.velocity = new Vector2(-this.WALK_SPEED, 0);
+            this.vX = -this.WALK_SPEED;
 
             this.gameObject.layer = this.LAYER_ENEMY;
             foreach (Transform t in this.tr) {

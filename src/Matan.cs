@@ -1101,6 +1101,7 @@ public class Matan : MonoBehaviour {
             an.SetBool("IsMovingX", true);
         }
         else {
+            isMovingX = false;
             an.SetBool("IsMovingX", false);
         }
         // Signed ratio. Example: -5 gives -0.5, so the animator must handle negative values.
@@ -1220,7 +1221,7 @@ public class Matan : MonoBehaviour {
                         sp.sprite = sprite_matan_brake;
                         break;
                     case AN_CODE_MISS:
-                        sp.sprite = sprite_mario_miss;
+                        sp.sprite = sprite_matan_miss;
                         break;
                     case AN_CODE_CLEAR:
                         sp.sprite = sprite_matan_clear;
@@ -1634,7 +1635,7 @@ public class Matan : MonoBehaviour {
             karada_sc.ShitDown(true);
             if(isBraking) {
                 isBraking = false;
-                an.SetBool("IsBrake", false);
+                an.SetBool("IsBraking", false);
             }
         }
         else if(isShitDowning && down_code.Equals("UP")) {
@@ -1691,7 +1692,7 @@ public class Matan : MonoBehaviour {
 
             if(isBraking) {
                 isBraking = false;
-                an.SetBool("IsBrake", false);
+                an.SetBool("IsBraking", false);
             }
             throwCount++;
 

@@ -277,6 +277,8 @@ public class MatanKarada : UnityEngine.MonoBehaviour
         beforeIsEnter = isEnter;
         beforeIsStay = isStay;
         beforeIsExit = isExit;
+        beforeEnteringBlock = enteringBlock;
+        beforeStayingBlock = stayingBlock;
         // Reset last, so the next merge only sees callbacks from the coming step.
         enterCalled = stayCalled = exitCalled = false;//貫通実験後、reset（事後に）
 
@@ -425,6 +427,7 @@ public class MatanKarada : UnityEngine.MonoBehaviour
     void OnCollisionExit2D(Collision2D c)
     {
         isExit = true;
+        exitCalled = true;
         Debug.Log("Karada;Exit");
 
         /* OnCollisionExitとStayは順序が逆転しているor貫通

@@ -343,6 +343,7 @@ public class Nokonoko : MonoBehaviour
     public void TreadedOn(GameObject matan_for_treadingOn) {
         if (matan_for_treadingOn.transform.parent.gameObject.GetComponent<Matan>().isDrop) {
             SpamHitted(false);
+            return;
         }
         // The state changes in order: walking to resting shell, then resting shell to kicked away
         // from the player, then moving shell to stopped.
@@ -548,7 +549,7 @@ public class Nokonoko : MonoBehaviour
     /// ワールドにおけるこのオブジェクトの頭頂部のY座標を返す
     /// </summary>
     public float GetTop() {
-        Debug.Log("nokonoko#getTop:(tr.position.y, top)=(" + tr.position.y + ", " + tr.position.y + cl.offset.y + height / 2.0f + ")");
+        Debug.Log("nokonoko#getTop:(tr.position.y, top)=(" + tr.position.y + ", " + (tr.position.y + cl.offset.y + height / 2.0f) + ")");
         // Top of the body: collider centre plus half the height. For example, y of 1, offset of
         // -0.07 and height of 0.757 give about 1.308.
         return tr.position.y + cl.offset.y + this.height / 2.0f;

@@ -12,7 +12,7 @@ public class EnemyRuleTests
     }
 
     [Fact]
-    public void DroppingPlayerKnocksKuriboAwayAndCannotStompIt()
+    public void DroppingPlayerKnocksEnemiesAwayAndCannotStompThem()
     {
         Kuribo k = Awake();
         Game.Player.GetDrop();
@@ -23,6 +23,12 @@ public class EnemyRuleTests
         Assert.True(k.GetComponent<SpriteRenderer>().flipY);
         Assert.Equal(new Vector2(3.1f, 12f), k.GetComponent<Rigidbody2D>().velocity);
         Assert.False(Game.Player.isMissing || Game.Player.isDamaging);
+
+        GameObject noko = Game.Enemy("Nokonoko");
+        Game.MoveTo(17f);
+        Game.Stomp(noko);
+        Assert.Equal("DEFAULT", noko.GetComponent<Nokonoko>().mode);
+        Assert.Equal(new Vector2(3.1f, 12f), noko.GetComponent<Rigidbody2D>().velocity);
     }
 
     [Fact]
@@ -56,5 +62,15 @@ public class EnemyRuleTests
         rb.velocity = Vector2.zero;
         Engine.Contact("OnCollisionEnter2D", k.gameObject, block);
         Assert.Equal(1.55f, rb.velocity.x);
+
+        Game.Play();
+        k = Game.Enemy("Kuribo").GetComponent<Kuribo>();
+        rb = k.GetComponent<Rigidbody2D>();
+        block = Game.Manager.SearchObject(17.5f, -6f);
+        Game.Player.rb.position = new Vector2(9f, Game.Player.rb.position.y);
+        while (k.isSleeping) Game.Run(0.02f);
+        rb.velocity = Vector2.zero;
+        Engine.Contact("OnCollisionEnter2D", k.gameObject, block);
+        Assert.Equal(new Vector2(1.55f, 0), rb.velocity);
     }
 }

@@ -62,5 +62,9 @@ public class ItemTests
         Assert.Equal(5, Matan.life);
         Game.Run(0.6f);
         Assert.True(coin == null);
+
+        m.GetDrop();
+        Game.Run(1f);
+        Assert.Equal("star", Engine.LastSound(gm.GetComponent<AudioSource>()));
     }
 }

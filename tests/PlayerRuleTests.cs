@@ -79,4 +79,19 @@ public class PlayerRuleTests
         Engine.Contact("OnTriggerEnter2D", ashi, hidden);
         Assert.False(ashi.GetComponent<MatanAshi>().IsFlyng());
     }
+
+    [Fact]
+    public void BodyKeepsItsBlockBetweenContactsUntilItLeaves()
+    {
+        Game.Play();
+        MatanKarada body = Game.Karada.GetComponent<MatanKarada>();
+        GameObject ground = Game.Manager.SearchObject(-5.5f, -6f);
+        Engine.Contact("OnCollisionStay2D", Game.Karada, ground);
+        Game.Run(0.04f);
+        Assert.True(body.isStay);
+        Assert.Equal(ground, body.GetTouchingBlock());
+        Engine.Contact("OnCollisionExit2D", Game.Karada, ground);
+        Game.Run(0.02f);
+        Assert.False(body.isStay);
+    }
 }

@@ -67,6 +67,24 @@ public class SpamTests
     }
 
     [Fact]
+    public void CrouchOrThrowWhileBrakingEndsTheBrakePose()
+    {
+        foreach (KeyCode key in new[] { KeyCode.DownArrow, KeyCode.B })
+        {
+            Matan m = Spam();
+            Animator an = m.GetComponent<Animator>();
+            Keys.Hold(KeyCode.RightArrow, 0.6f);
+            Engine.Press(KeyCode.LeftArrow);
+            Game.Run(0.2f);
+            Assert.True(m.isBraking && an.GetBool("IsBraking"));
+            Keys.Hold(key, 0.04f);
+            Engine.Release(KeyCode.LeftArrow);
+            Assert.False(m.isBraking);
+            Assert.False(an.GetBool("IsBraking"));
+        }
+    }
+
+    [Fact]
     public void CrouchOnlyAsSpamOnTheGround()
     {
         Game.Play();

@@ -131,6 +131,7 @@ namespace Tools
                 if (DROP_TIME < drop_time)
                 {
                     isDrop = false;
+                    drop_time = 0.0f;
                     gM_aS.Stop();
                     if (isOver)
                     {
@@ -259,10 +260,11 @@ namespace Tools
         /// </summary>
         public void Miss()
         {
-            // Clearing the hurry start keeps the hurry-alert check from playing stage music over
-            // the miss.
+            // Clearing the hurry start and the star keeps the hurry-alert and star-end checks from
+            // playing stage music over the miss.
             isMiss = true;
             isHurryUpStart = false;
+            isDrop = false;
             gM_aS.Stop();
             gM_aS.clip = miss;
             gM_aS.loop = false;
