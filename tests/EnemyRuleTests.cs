@@ -68,7 +68,7 @@ public class EnemyRuleTests
         rb = k.GetComponent<Rigidbody2D>();
         block = Game.Manager.SearchObject(17.5f, -6f);
         Game.Player.rb.position = new Vector2(9f, Game.Player.rb.position.y);
-        while (k.isSleeping) Game.Run(0.02f);
+        for (int i = 0; i < 10 && k.isSleeping; i++) Game.Run(0.02f);
         rb.velocity = Vector2.zero;
         Engine.Contact("OnCollisionEnter2D", k.gameObject, block);
         Assert.Equal(new Vector2(1.55f, 0), rb.velocity);
