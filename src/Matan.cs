@@ -998,49 +998,45 @@ public class Matan : MonoBehaviour {
                     + ", rb.position.x=" + rb.position.x + ", rb.position.y=" + rb.position.y + ", block_x=" + block_tr.position.x + ", block_width=" + block.GetComponent<SpriteRenderer>().bounds.size.x);
                 //できそうな斜め抜け
                 if(rb.position.x < block_tr.position.x) {
-                    GameObject mogerodek1 = gameManager.SearchObject(block_left_edge - 1, block_under_edge);
-                    GameObject mogerodek2 = gameManager.SearchObject(block_left_edge, block_under_edge - 1);
+                    GameObject blockBeside = gameManager.SearchObject(block_left_edge - 1, block_under_edge);
+                    GameObject blockBelow = gameManager.SearchObject(block_left_edge, block_under_edge - 1);
                     // Only when neither neighbour exists does the body slide past the corner by
                     // half its width plus 0.03.
-                    if(mogerodek1 == null && mogerodek2 == null) {
+                    if(blockBeside == null && blockBelow == null) {
                         next_px = block_left_edge - (karada_width / 2) - PUNCH_NANAME_OFFSET;
                         UnityEngine.Debug.Log("matan:PunchBlock#斜め抜け左:nextPX=" + next_px);
                     }
-                    else if(mogerodek1 != null) {
-                        UnityEngine.Debug.Log("matan#PunchBlock:斜め抜け左:上に邪魔なブロックあるためただのパンチに変更:" + mogerodek1);
+                    else if(blockBeside != null) {
+                        UnityEngine.Debug.Log("matan#PunchBlock:斜め抜け左:上に邪魔なブロックあるためただのパンチに変更:" + blockBeside);
                         PunchBlock(PUNCH, block);
                         return;
                     }
                     else {
-                        UnityEngine.Debug.Log("Matan#PunchBlock:斜め抜け左:たたいたブロックは壁だったのでパンチはなかったことにします:" + mogerodek1);
-                        Vector2 nextV_1 = new Vector2(vX, vY);
-                        Vector2 nextP_1 = new Vector2(block_left_edge - (karada_width / 2) - PUNCH_NANAME_OFFSET, karada_bottom + vY * Time.deltaTime);
-                        rb.position = nextP_1;
-                        rb.velocity = nextV_1;
+                        UnityEngine.Debug.Log("Matan#PunchBlock:斜め抜け左:たたいたブロックは壁だったのでパンチはなかったことにします:" + blockBeside);
+                        rb.position = new Vector2(block_left_edge - (karada_width / 2) - PUNCH_NANAME_OFFSET, karada_bottom + vY * Time.deltaTime);
+                        rb.velocity = new Vector2(vX, vY);
                         return;
                     }
                 }
                 else
                 {
-                    GameObject mogerodek1 = gameManager.SearchObject(block_right_edge, block_under_edge);
-                    GameObject mogerodek2 = gameManager.SearchObject(block_left_edge, block_under_edge - 1);
-                    if (mogerodek1 == null && mogerodek2 == null) {
+                    GameObject blockBeside = gameManager.SearchObject(block_right_edge, block_under_edge);
+                    GameObject blockBelow = gameManager.SearchObject(block_left_edge, block_under_edge - 1);
+                    if (blockBeside == null && blockBelow == null) {
                         next_px = block_right_edge + (karada_width / 2) + PUNCH_NANAME_OFFSET;
                         UnityEngine.Debug.Log("matan#PunchBlock:斜め抜け右:nextPX=" + next_px);
                     }
-                    else if (mogerodek1 != null)
+                    else if (blockBeside != null)
                     {
-                        UnityEngine.Debug.Log("matan#PunchBlock:斜め抜け右:上にブロックあるためパンチに変更:" + mogerodek1);
+                        UnityEngine.Debug.Log("matan#PunchBlock:斜め抜け右:上にブロックあるためパンチに変更:" + blockBeside);
                         PunchBlock(PUNCH, block);
                         return;
                     }
                     else
                     {
-                        UnityEngine.Debug.Log("Matan#PunchBlock:斜め抜け右:たたいたブロックは壁だったのでパンチはなかったことにします:" + mogerodek1);
-                        Vector2 nextV_1 = new Vector2(vX, vY);
-                        Vector2 nextP_1 = new Vector2(block_right_edge + (karada_width / 2) + PUNCH_NANAME_OFFSET, karada_bottom + vY * Time.deltaTime);
-                        rb.position = nextP_1;
-                        rb.velocity = nextV_1;
+                        UnityEngine.Debug.Log("Matan#PunchBlock:斜め抜け右:たたいたブロックは壁だったのでパンチはなかったことにします:" + blockBeside);
+                        rb.position = new Vector2(block_right_edge + (karada_width / 2) + PUNCH_NANAME_OFFSET, karada_bottom + vY * Time.deltaTime);
+                        rb.velocity = new Vector2(vX, vY);
                         return;
                     }
                 }
