@@ -116,13 +116,12 @@ public class Dokan : MonoBehaviour {
         if (!type.Equals("GO"))
             return;
 
-        // These four flags are only logged; the entry test below uses the narrower ENTERING_OFFSET
+        // These flags are only logged; the entry test below uses the narrower ENTERING_OFFSET
         // bounds.
-        bool check1 = (tr.position.x - 1 < matan_tr.position.x - matan_sc.karada_width / 2 && matan_tr.position.x + matan_sc.karada_width / 2 < tr.position.x + 1);
-        bool check2 = (tr.position.y < matan_sc.GetBottom());
-        bool check3 = (iM.before_down_down || iM.before_down_keep);
-        bool check4 = isActive;
-        Debug.Log("dokan#stay:type=" + type + ", " + c.gameObject.name + ",(x,y,down,active)=(" + check1 + "," + check2 + "," + check3 + "," + check4 + ")");
+        bool isInsideX = (tr.position.x - 1 < matan_tr.position.x - matan_sc.karada_width / 2 && matan_tr.position.x + matan_sc.karada_width / 2 < tr.position.x + 1);
+        bool isAbove = (tr.position.y < matan_sc.GetBottom());
+        bool isDownPressed = (iM.before_down_down || iM.before_down_keep);
+        Debug.Log("dokan#stay:type=" + type + ", " + c.gameObject.name + ",(x,y,down,active)=(" + isInsideX + "," + isAbove + "," + isDownPressed + "," + isActive + ")");
         if (c.gameObject.name.Equals("Matan(Clone)")) {
             if (iM.before_down_down || iM.before_down_keep) {
                 // The player's body must sit inside the pipe mouth narrowed by ENTERING_OFFSET on
