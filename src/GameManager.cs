@@ -34,7 +34,7 @@ public class GameManager : MonoBehaviour
     private const float HAPPYBIRTHDAY_TIME = 1.5f;
     private const float HAPPYBIRTHDAY_SPEED = 1000f;
     private const float HAPPYBIRTHDAY_PAPER_TIME = 4.35f;
-    private const float HAPPTBIRTHDAY_PAPER_SPEED_X = 2000f;
+    private const float HAPPYBIRTHDAY_PAPER_SPEED_X = 2000f;
     private const float AUDIENCE_TIME = 4.7f;
     // 変数
     public string world = "OVERWORLD";
@@ -882,8 +882,8 @@ public class GameManager : MonoBehaviour
         // for one second and then falls while spreading sideways.
         happyBirthday_vY -= 5000 * Time.deltaTime;
         float deltaY = happyBirthday_vY * Time.deltaTime;
-        left_paper_rt.localPosition += new Vector3(HAPPTBIRTHDAY_PAPER_SPEED_X * Time.deltaTime, deltaY, 0); // 紙吹雪
-        right_paper_rt.localPosition += new Vector3(-HAPPTBIRTHDAY_PAPER_SPEED_X * Time.deltaTime, deltaY, 0); // 紙吹雪
+        left_paper_rt.localPosition += new Vector3(HAPPYBIRTHDAY_PAPER_SPEED_X * Time.deltaTime, deltaY, 0); // 紙吹雪
+        right_paper_rt.localPosition += new Vector3(-HAPPYBIRTHDAY_PAPER_SPEED_X * Time.deltaTime, deltaY, 0); // 紙吹雪
     }
 
     public void NoticeEndOfHappyBirthdayAnimation()

@@ -9,7 +9,7 @@ public class MatanAshi : UnityEngine.MonoBehaviour
     /// <summary>
     /// マリオのとき()
     /// </summary>
-    Vector2 MARIO_LOCALPOSITOIN;
+    Vector2 MARIO_LOCALPOSITION;
     /// <summary>
     /// まタンのとき()
     /// </summary>
@@ -123,7 +123,7 @@ public class MatanAshi : UnityEngine.MonoBehaviour
     {
         // Foot offsets below the parent pivot; the two larger forms share -0.975 because both are
         // one unit taller than the small form at -0.475.
-        MARIO_LOCALPOSITOIN = new Vector2(0.0f, -0.475f);//足の位置調整(マリオ)
+        MARIO_LOCALPOSITION = new Vector2(0.0f, -0.475f);//足の位置調整(マリオ)
         MATAN_LOCALPOSITION = new Vector2(0.0f, -0.975f);//足の位置調整(マタン)
         SPAM_LOCALPOSITION = new Vector2(0.0f, -0.975f);//足の位置調整(スパム)
 
@@ -416,7 +416,7 @@ public class MatanAshi : UnityEngine.MonoBehaviour
     public void Damaged(bool isDamaged)
     {
         // Any damage returns to the small form's offset whatever the argument.
-        tr.localPosition = MARIO_LOCALPOSITOIN;
+        tr.localPosition = MARIO_LOCALPOSITION;
     }
 
     public bool IsChikaDokan()
