@@ -28,9 +28,9 @@ public class MainCamera : MonoBehaviour {
         // Recomputed every frame so a window resize keeps the aspect ratio.
         camera.rect = CalcRect(WIDTH, HEIGHT);
     }
-    public Rect CalcRect(float widht, float height){
+    public Rect CalcRect(float width, float height){
         // Height over width, e.g. 1876 / 2144 = 0.875 for the defaults.
-        float targetAspect = height / widht;
+        float targetAspect = height / width;
 
         // 現在の比率
         float windowAspect = (float)Screen.height / (float)Screen.width;

@@ -13,9 +13,9 @@ public class MainCamera_Horm : MonoBehaviour {
     /// <summary>
     /// Same letterbox calculation as MainCamera.CalcRect; keep both in step.
     /// </summary>
-    public Rect CalcRect(float widht, float height){
+    public Rect CalcRect(float width, float height){
         // Height over width; 2144 by 1876 gives 0.875.
-        float targetAspect = height / widht;
+        float targetAspect = height / width;
 
         // 現在の比率
         float windowAspect = (float)Screen.height / (float)Screen.width;

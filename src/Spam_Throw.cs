@@ -225,16 +225,16 @@ public class Spam_Throw : MonoBehaviour
 
     public void CheckVX(GameObject o)
     {
-        // floorX is the cell of the left edge; doshuObjP is how far into that cell it lies, from 0
+        // floorX is the cell of the left edge; leftEdgeInCell is how far into that cell it lies, from 0
         // up to just under 1.
         float floorX = Mathf.Floor(rb.position.x - sp.bounds.size.x / 2);
-        float doshuObjP = rb.position.x - sp.bounds.size.x / 2 - floorX;
+        float leftEdgeInCell = rb.position.x - sp.bounds.size.x / 2 - floorX;
         if (!isFlyng)
         {
             // Only on the ground: if the cell ahead at foot height is empty, it trips over a ledge
             // instead of bursting.
-            if (((0.5f < doshuObjP) && gameManager.SearchObject(floorX, Mathf.Floor(rb.position.y - sp.bounds.size.y / 2) + 0.5f) == null) ||
-            ((doshuObjP <= 0.5f) && gameManager.SearchObject(floorX + 1, Mathf.Floor(rb.position.y - sp.bounds.size.y / 2) + 0.5f) == null))
+            if (((0.5f < leftEdgeInCell) && gameManager.SearchObject(floorX, Mathf.Floor(rb.position.y - sp.bounds.size.y / 2) + 0.5f) == null) ||
+            ((leftEdgeInCell <= 0.5f) && gameManager.SearchObject(floorX + 1, Mathf.Floor(rb.position.y - sp.bounds.size.y / 2) + 0.5f) == null))
             {
                 TripingOverGround();
                 return;
