@@ -1,11 +1,11 @@
-// J7 Hit a block from below and J8 Hidden block.
+// Hitting a block from below and the hidden block.
 using UnityEngine;
 using Xunit;
 
 public class BlockTests
 {
     [Fact]
-    public void J7_HitBlockFromBelow()
+    public void HitBlockFromBelow()
     {
         Game.Play();
         Matan m = Game.Player;
@@ -39,7 +39,7 @@ public class BlockTests
     }
 
     [Fact]
-    public void J8_HiddenBlock()
+    public void HiddenBlock()
     {
         Game.Play();
         GameObject hidden = Game.Manager.SearchObject(8.5f, -2f);

@@ -1,4 +1,4 @@
-// J17 Camera: MainCamera follows the player rightward only up to near the map's end, moves for the
+// Camera: MainCamera follows the player rightward only up to near the map's end, moves for the
 // underground, and both cameras letterbox the view for the window's aspect.
 using UnityEngine;
 using Xunit;
@@ -6,7 +6,7 @@ using Xunit;
 public class CameraTests
 {
     [Fact]
-    public void J17_Camera()
+    public void CameraFollowsThePlayer()
     {
         Game.Play();
         Transform camera = Game.Find("Main Camera").transform;

@@ -1,11 +1,11 @@
-// J10 Kuribo and J11 Nokonoko.
+// Kuribo and Nokonoko.
 using UnityEngine;
 using Xunit;
 
 public class EnemyTests
 {
     [Fact]
-    public void J10_Kuribo()
+    public void KuriboWakesWalksAndIsStomped()
     {
         Game.Play();
         GameObject kuribo = Game.Enemy("Kuribo");
@@ -40,7 +40,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void J11_Nokonoko()
+    public void NokonokoWalksAndBecomesAShell()
     {
         Game.Play();
         GameObject noko = Game.Enemy("Nokonoko");

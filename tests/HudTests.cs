@@ -1,4 +1,4 @@
-// J4 Timer and HUD: GameManager's countdown, the coin text, the hurry-up music and the time over.
+// Timer and HUD: GameManager's countdown, the coin text, the hurry-up music and the time over.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -6,7 +6,7 @@ using Xunit;
 public class HudTests
 {
     [Fact]
-    public void J4_TimerAndHud()
+    public void TimerAndHud()
     {
         Game.Load("Play");
         Text time = Game.Find<Text>("Text_Time"), coins = Game.Find<Text>("Text_Nice");

@@ -1,4 +1,4 @@
-// J9 Items: what the blocks give and what the player gets from touching it.
+// Items: what the blocks give and what the player gets from touching it.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,7 +7,7 @@ using Xunit;
 public class ItemTests
 {
     [Fact]
-    public void J9_Items()
+    public void Items()
     {
         Game.Play();
         Matan m = Game.Player;

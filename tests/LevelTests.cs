@@ -1,4 +1,4 @@
-// J3 Level build: GameManager.Awake -> CreateMap -> Tools.Factory on the real map files.
+// Level build: GameManager.Awake -> CreateMap -> Tools.Factory on the real map files.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,7 +27,7 @@ public class LevelTests
     };
 
     [Fact]
-    public void J3_LevelBuild()
+    public void LevelBuild()
     {
         Game.Load("Play");
         string[] objects = Lines("1_1_overworld_object"), background = Lines("1_1_overworld_background");

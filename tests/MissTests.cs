@@ -1,4 +1,4 @@
-// J12 Damage, miss and game over.
+// Damage, miss and game over.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -6,7 +6,7 @@ using Xunit;
 public class MissTests
 {
     [Fact]
-    public void J12_DamageMissGameOver()
+    public void DamageMissGameOver()
     {
         Game.Play();
         Matan m = Game.Player;

@@ -1,4 +1,4 @@
-// J5 Run, brake, stop and J6 Jump and fall: keys through Tools.InputManager into Matan's MoveX_Without_Walk
+// Run, brake, stop, jump and fall: keys through Tools.InputManager into Matan's MoveX_Without_Walk
 // and MoveY, with the foot sensor told of the ground by the start's contacts.
 using UnityEngine;
 using Xunit;
@@ -6,7 +6,7 @@ using Xunit;
 public class MovementTests
 {
     [Fact]
-    public void J5_RunBrakeStop()
+    public void RunBrakeStop()
     {
         Game.Play();
         Matan m = Game.Player;
@@ -37,7 +37,7 @@ public class MovementTests
     }
 
     [Fact]
-    public void J6_JumpAndFall()
+    public void JumpAndFall()
     {
         Game.Play();
         Matan m = Game.Player;

@@ -1,4 +1,4 @@
-// J1 Title button and J2 Home screen.
+// Title button and Home screen.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -6,7 +6,7 @@ using Xunit;
 public class ScreenTests
 {
     [Fact]
-    public void J1_TitleButton()
+    public void TitleButton()
     {
         Game.Load("Title");
         Game.Run(0.1f);
@@ -24,7 +24,7 @@ public class ScreenTests
     }
 
     [Fact]
-    public void J2_HomeScreen()
+    public void HomeScreen()
     {
         Game.Load("Home");
         Text pressSpace = Game.Find<Text>("Text_PressSpace"), menu = Game.Find<Text>("Text_Menu_Matan");

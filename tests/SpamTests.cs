@@ -1,4 +1,4 @@
-// J13 SPAM powers: crouch with Down, throw spam with B; and the rules of the crouch and the throw.
+// SPAM powers: crouch with Down, throw spam with B; and the rules of the crouch and the throw.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -14,7 +14,7 @@ public class SpamTests
     }
 
     [Fact]
-    public void J13_SpamPowers()
+    public void SpamPowers()
     {
         Matan m = Spam();
         Engine.Press(KeyCode.DownArrow);

@@ -1,4 +1,4 @@
-// J14 Pipes, J15 Bath, J16 Goal and birthday, J18 Debug components.
+// Pipes, the bath, the goal and birthday, the debug components.
 using System;
 using System.IO;
 using UnityEngine;
@@ -8,7 +8,7 @@ using Xunit;
 public class WorldTests
 {
     [Fact]
-    public void J14_Pipes()
+    public void Pipes()
     {
         Game.Play();
         Matan m = Game.Player;
@@ -54,7 +54,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J15_Bath()
+    public void Bath()
     {
         Game.Play();
         GameObject bath = Game.Find("Bath(Clone)");
@@ -102,7 +102,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J16_GoalAndBirthday()
+    public void GoalAndBirthday()
     {
         Game.Play();
         Matan m = Game.Player;
@@ -140,7 +140,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J18_DebugComponents()
+    public void DebugComponents()
     {
         string log = Path.GetTempFileName();
         Environment.SetEnvironmentVariable("UNITY_LOG", log);
