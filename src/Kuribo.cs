@@ -247,8 +247,6 @@ public class Kuribo : MonoBehaviour {
     }
 
     private void OnCollisionEnter2D(Collision2D c) {
-        Vector2 otherTrSt = c.gameObject.GetComponent<Transform>().position;
-
         Debug.Log("kuribo#enter:" + c.gameObject.name);
 
         // It was falling last step and is no longer falling, so it snaps back to the stored ground
@@ -284,11 +282,9 @@ public class Kuribo : MonoBehaviour {
     }
 
     private void OnCollisionStay2D(Collision2D c) {
-        GameObject c_go = c.gameObject;
     }
 
     private void OnCollisionExit2D(Collision2D c) {
-        GameObject c_go = c.gameObject;
     }
 
     //--Collision時の処理--

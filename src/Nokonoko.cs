@@ -213,8 +213,6 @@ public class Nokonoko : MonoBehaviour
     }
 
     private void OnCollisionEnter2D(Collision2D c) {
-        Vector2 c_pos = c.gameObject.GetComponent<Transform>().position;
-
         // A downward speed cut to 0 or above by the collision means the enemy has landed.
         if (vY < 0 && 0 <= rb.velocity.y) {
             Grounding();
