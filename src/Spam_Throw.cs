@@ -225,8 +225,8 @@ public class Spam_Throw : MonoBehaviour
 
     public void CheckVX(GameObject o)
     {
-        // floorX is the cell of the left edge; leftEdgeInCell is how far into that cell it lies, from 0
-        // up to just under 1.
+        // floorX is the cell of the left edge; leftEdgeInCell is how far into that cell it lies,
+        // from 0 up to just under 1.
         float floorX = Mathf.Floor(rb.position.x - sp.bounds.size.x / 2);
         float leftEdgeInCell = rb.position.x - sp.bounds.size.x / 2 - floorX;
         if (!isFlyng)
